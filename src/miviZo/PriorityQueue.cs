@@ -159,6 +159,7 @@ namespace miviZo
                 foreach (Queue<T> q in list.Values)
                     q.Clear();
                 list.Clear();
+                m_Count = 0;
             }
         }
         class comp : IComparer<int>

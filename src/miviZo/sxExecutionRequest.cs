@@ -65,10 +65,8 @@ namespace miviZo
            }
            finally
            {
-               // The handle is set before isCompleted, so a woken waiter may briefly still see
-               // IsCompleted false.
-               manEvent.Set();
                isCompleted = true;
+               manEvent.Set();
                CallCallback();
                CurrentRequest = null;
            }
