@@ -34,6 +34,11 @@ public class BlockingQueueTests
         Assert.Equal(1, queue.Count);
         Assert.Equal("a", queue.Dequeue());
         Assert.True(queue.TryEnqueueSingleItem("a", 1));
+
+        queue.RemoveAll(x => x == "a");
+        Assert.True(queue.TryEnqueueSingleItem("a", 1));
+        Assert.Equal(new[] { "a" }, queue.DequeueWhere(x => x == "a"));
+        Assert.True(queue.TryEnqueueSingleItem("a", 1));
     }
 
     [Fact]

@@ -36,7 +36,10 @@ namespace miviZo
                 return;
             lock (guard)
             {
-                this._queue.RemoveAll(condition);
+                // Removed through DequeueWhere, so the keys of the removed items can be cleared.
+                foreach (T item in this._queue.DequeueWhere(condition))
+                    if (item != null)
+                        monitoredItems.Remove(item);
             }
         }
        
@@ -46,7 +49,11 @@ namespace miviZo
                 return new List<T>();
             lock (guard)
             {
-                return this._queue.DequeueWhere(condition);
+                List<T> items = this._queue.DequeueWhere(condition);
+                foreach (T item in items)
+                    if (item != null)
+                        monitoredItems.Remove(item);
+                return items;
             }
         }
 
@@ -77,7 +84,7 @@ namespace miviZo
                 lock (guard)
                 {
                     // Rejects an item already queued through this method. The key is cleared when
-                    // Dequeue returns it, so it can be queued again afterwards.
+                    // Dequeue, DequeueWhere or RemoveAll takes it out, so it can be queued again.
                     if (this.monitoredItems.ContainsKey(item))
                         return false;
                     this.monitoredItems.Add(item, null);
