@@ -36,10 +36,8 @@ namespace miviZo
                 return;
             lock (guard)
             {
-                // Removed through DequeueWhere, so the keys of the removed items can be cleared.
-                foreach (T item in this._queue.DequeueWhere(condition))
-                    if (item != null)
-                        monitoredItems.Remove(item);
+                // DequeueWhere also clears the keys of the removed items.
+                this.DequeueWhere(condition);
             }
         }
        
