@@ -16,8 +16,8 @@ namespace miviZo
         object guard = new object();
         public PriorityQueue()
         {
-            // comp reverses integer order, so larger numbers come first.
-            list = new SortedList<int, Queue<T>>(new comp());
+            // DescendingComparer reverses integer order, so larger numbers come first.
+            list = new SortedList<int, Queue<T>>(new DescendingComparer());
         }
 
         public void Enqueue(int priority, T value)
@@ -162,7 +162,7 @@ namespace miviZo
                 m_Count = 0;
             }
         }
-        class comp : IComparer<int>
+        class DescendingComparer : IComparer<int>
         {
 
             #region IComparer<int> Members
