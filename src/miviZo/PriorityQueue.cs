@@ -139,7 +139,7 @@ namespace miviZo
         {
             get
             {
-                return (list.Count > 0 && list.Values[0].Count > 0) ? false : true;
+                return list.Count == 0 || list.Values[0].Count == 0;
             }
         }
 

@@ -117,7 +117,7 @@ namespace miviZo
        }
        public void ThrowExceptionIfNeeds()
        {
-           if(returnParam!=null && returnParam is Exception)
+           if(returnParam is Exception)
                throw (Exception)returnParam;
        
        }
