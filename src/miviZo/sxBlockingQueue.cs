@@ -6,9 +6,6 @@ using System.Collections;
 
 namespace miviZo
 {
-    class BlockingQueue
-    {
-    }
     /// <summary>
     /// Adds only interfaces; all behaviour comes from ConsumerSupplierQueue.
     /// </summary>
