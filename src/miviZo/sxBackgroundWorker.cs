@@ -173,7 +173,7 @@ namespace miviZo
                 sxExecutionRequest r = queue.Dequeue();
                  
                 // Requests taken after Dispose starts are skipped without running or aborting.
-                if (r == null || Thread.VolatileRead(ref disposeCount) != 0)
+                if (r == null || Volatile.Read(ref disposeCount) != 0)
                     continue;
                 try
                 {
